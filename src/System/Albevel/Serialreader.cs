@@ -229,7 +229,6 @@ namespace System.Albevel
             recflag = false;
             // Allows up to 35 seconds for the reader to finish erasing before ReadByte times out.
             com.ReadTimeout = 35000;
-            com.ReceivedBytesThreshold = 4;
             try
             {
                 while(com.BytesToWrite > 0)
