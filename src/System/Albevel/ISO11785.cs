@@ -156,7 +156,7 @@ namespace System.Albevel
 
             i = 81;  //动物标识
             MyConverter.SetBitStatus(ref data128bit[i / 8], 7 - i % 8, AnimalFlag);  //1b
-            MyConverter.SetBitStatus(ref data128bit[10], 7 - i % 8, true); //1c
+            MyConverter.SetBitStatus(ref data128bit[10], 7 - (i + 1) % 8, true); //1c
 
             j = 0;
             // Collects the 64 data bits from positions 11–82, skipping control bits, packed least
