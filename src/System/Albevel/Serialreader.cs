@@ -322,7 +322,7 @@ namespace System.Albevel
                                     start += packetLength;
                                     start %= readBuffer.Length;
                                     bytesRead -= packetLength;
-                                    totalBytes = start + bytesRead - 1;
+                                    totalBytes = start + bytesRead;
                                 }
                             }
                         }
