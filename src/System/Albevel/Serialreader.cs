@@ -110,7 +110,7 @@ namespace System.Albevel
         {
             if (length < s.Length)
             {
-                s = s.Substring(length);
+                s = s.Substring(0, length);
             }
             else if (length > s.Length)
             {
