@@ -503,16 +503,16 @@ namespace System.Albevel
         // can be called anytime to close the connection with the reader.
         private void Dispose(bool disposing)
         {
-            // disposed is set only when an open port was closed. Calling this on a port that is
-            // already closed does nothing.
+            // The receive thread is stopped even when the port is no longer open, so that it
+            // does not keep the process alive.
             if (!disposed)
             {
                 if (disposing && com != null && com.IsOpen)
                 {
                     com.Close();
-                    CloseThreads();
-                    disposed = true;
                 }
+                CloseThreads();
+                disposed = true;
             }
         }
     }
