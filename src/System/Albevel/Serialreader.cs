@@ -21,7 +21,7 @@ namespace System.Albevel
         const byte ERROR_RESPONSE = 192;
         const byte KEY_ACTIVITY_REPORT = 128;
         const byte FAN_SPEED_REPORT = 129;
-        const byte TEMPATURE_SENSOR_REPORT = 130;
+        const byte TEMPERATURE_SENSOR_REPORT = 130;
         private byte[] packetRcvBuffer;
         private byte[] packetXMitBuffer;
         private bool _timedOut;
@@ -59,9 +59,9 @@ namespace System.Albevel
             receiveThread = new Thread(Receive);
             receiveThread.Start();
         }
-        public Serialreader(string portstr,int bautrate)
+        public Serialreader(string portstr,int baudrate)
         {
-            com = new SerialPort(portstr, bautrate);
+            com = new SerialPort(portstr, baudrate);
             com.ReadTimeout = 1000;
             com.WriteTimeout = 1000;            
             com.Open();
@@ -147,20 +147,20 @@ namespace System.Albevel
         /// </summary>
         public byte[] ReadRecord(byte[] address)
         {
-            byte[] writte = new byte[7];
+            byte[] readcmd = new byte[7];
             byte[] returnb = new byte[11];
             int i=0;
             recflag = false;         
             /*****COMM 数据*************/
-            writte[0] = 0x02;
-            writte[1] = 0x01;
-            writte[2] = address[0];
-            writte[3] = address[1];
-            writte[4] = address[2];
+            readcmd[0] = 0x02;
+            readcmd[1] = 0x01;
+            readcmd[2] = address[0];
+            readcmd[3] = address[1];
+            readcmd[4] = address[2];
             // The checksum is the XOR of the command and the address bytes. The 0x02 header and
             // the 0x03 trailer are left out.
-            writte[5] = (byte)(writte[1] ^ writte[2] ^ writte[3] ^ writte[4]);
-            writte[6] = 0x03;
+            readcmd[5] = (byte)(readcmd[1] ^ readcmd[2] ^ readcmd[3] ^ readcmd[4]);
+            readcmd[6] = 0x03;
             /****************************************/
             com.ReadTimeout = 1000;
             try
@@ -172,7 +172,7 @@ namespace System.Albevel
                     Thread.Sleep(50);
                 }
                 com.DiscardInBuffer();
-                com.Write(writte,0,writte.Length);
+                com.Write(readcmd,0,readcmd.Length);
             }
             catch (Exception)
             {
