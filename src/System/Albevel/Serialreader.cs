@@ -78,8 +78,7 @@ namespace System.Albevel
         /// </summary>
         public static void ComScan(System.Windows.Forms.ComboBox comboBox_port)
         {
-            string[] ports = new string[] { "" }; ;//定义字符串数组存储串口名称
-            ports = SerialPort.GetPortNames();//获取有效的串口名
+            string[] ports = SerialPort.GetPortNames();//获取有效的串口名
             comboBox_port.Items.Clear();
             foreach (string s in ports)//串口名装进comboBox_port
             {
@@ -275,8 +274,7 @@ namespace System.Albevel
                 bool pending = false;
                 byte[] readBuffer = new byte[READ_BUFFER_SIZE];
 
-                int maxToRead;
-                maxToRead = readBuffer.Length;
+                int maxToRead = readBuffer.Length;
                 
                 while (true)
                 {
@@ -554,8 +552,7 @@ namespace System.Albevel
 		}
 		public bool CheckPacketXor()
 		{
-			byte temp = Calculate_Packet_xor(cmd, data);
-			if (xor == temp)
+			if (xor == Calculate_Packet_xor(cmd, data))
 					return true;
 			return false;
 		}
