@@ -31,16 +31,16 @@ namespace System.Albevel
         // receiving a report from the reader
 
         ReaderPacket responsePacket;
-        /// <summary>
-        /// Receive only reads the port while recflag is set. Every command method clears it first
-        /// so the thread does not take the bytes of its reply.
-        /// </summary>
         private bool readthreadstart;
         object responseSignal;
         string receivethreadreset;
 
         private bool disposed;
 
+        /// <summary>
+        /// Receive only reads the port while recflag is set. Every command method clears it first
+        /// so the thread does not take the bytes of its reply.
+        /// </summary>
         private bool recflag; //接收数据标志
         private SerialPort com;
         public Serialreader()
@@ -350,7 +350,7 @@ namespace System.Albevel
             lock (responseSignal)
             {
                 responsePacket = packet;
-                // Notify any waiting threads that a response has been packet
+                // Notify any waiting threads that a response has been received
                 Monitor.Pulse(responseSignal);
             }
         }
